@@ -4,6 +4,19 @@ using QuadEngine;
 namespace QuadEngineLib.Input
 {
 	/// <summary>
+	/// Virtual-key codes of the keys the library and the game read.
+	/// </summary>
+	public enum QuadLibKey : byte
+	{
+		TAB = 9, Enter = 13, Space = 32,
+		/// <summary>
+		/// Up, Right and Down take 38, 39 and 40 by following Left = 37.
+		/// </summary>
+		Left = 37, Up, Right, Down,
+		W = 87, A = 65, S = 83, D = 68
+	}
+
+	/// <summary>
 	/// Forwards every call to the wrapped IQuadInput. Adds QuadLibKey overloads and value-returning
 	/// mouse getters.
 	/// </summary>

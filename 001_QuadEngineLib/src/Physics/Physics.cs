@@ -9,6 +9,14 @@ using QuadEngineLib.Sprites;
 namespace QuadEngineLib.Physics
 {
 	/// <summary>
+	/// How a body moves: Static never, Dynamic by forces and velocity, Kinematic by velocity only.
+	/// </summary>
+	public enum BodyType
+	{
+		Static, Dynamic, Kinematic
+	}
+
+	/// <summary>
 	/// Built once per contact edge in Update. OtherObject is the other body's UserData, which
 	/// SetPhysics sets to its owning object.
 	/// </summary>

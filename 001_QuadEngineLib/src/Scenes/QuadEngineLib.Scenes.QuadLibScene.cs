@@ -9,6 +9,14 @@ using System.Linq;
 namespace QuadEngineLib.Scenes
 {
     /// <summary>
+    /// How much of the physics world a scene draws over itself: nothing, joints and centres, or all.
+    /// </summary>
+    public enum DebugShowingLevel
+    {
+        None, Some, Full
+    }
+
+    /// <summary>
     /// Holds objects in ZIndex order, queues start-ups and delayed actions, and optionally owns a
     /// Box2D world.
     /// </summary>

@@ -76,7 +76,7 @@ namespace TimeShooter.Levels
             sensor.EnterObject += delegate(SensorFieldEventArgs args)
             {
                 if(House1Door != null)
-                    House1Door.Close(playSound:false);
+                    House1Door.Close();
             };
             sensor.SetObjectsMonitoring();
             return res;
@@ -103,7 +103,7 @@ namespace TimeShooter.Levels
             // The door is added after the walls so that it is also included in the house's
             // bounding box.
             House1Door = new Door(new Vec2f(120,6), new Vec2f(120, 60), 3, QuadColor.Green);
-            House1Door.Close(playSound:true);
+            House1Door.Close();
             res.AddWall(House1Door);
             res.SetObjectsMonitoring();
             // Only the player opens the door; other objects entering are ignored.
@@ -111,7 +111,7 @@ namespace TimeShooter.Levels
             {
                 if (args.Object is PlayerMan)
                 {
-                    House1Door.Open(playSound:false);
+                    House1Door.Open();
                 }
             };
             MakeBonus(pos);

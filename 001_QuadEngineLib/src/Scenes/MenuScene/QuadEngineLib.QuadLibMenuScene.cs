@@ -130,5 +130,15 @@ namespace QuadEngineLib.Scenes.MenuScene
                 DrawItem(item, w);
             }
         }
+        /// <summary>
+        /// One line an index: the current item is marked and orange, a disabled one grey.
+        /// </summary>
+        protected virtual void DrawItem(QuadLibMenuItem item, int index)
+        {
+            var position = new Vec2f(100, 100 + index * 30);
+            bool isCurrent = index == CurrentItemIndex;
+            var color = !item.IsEnabled ? new QuadColor(0.5f, 0.5f, 0.5f, 1) : isCurrent ? QuadColor.Orange : QuadColor.White;
+            Quad.Font.TextOut(ref position, 1, (isCurrent ? "> " : "  ") + item.Caption, (uint)color, TqfAlign.qfaLeft);
+        }
     }
 }

@@ -3,7 +3,6 @@ using System.Linq;
 using QuadEngine;
 using QuadEngineLib.Input;
 using QuadEngineLib.Sprites;
-using QuadEngineLib.Tiles;
 
 namespace QuadEngineLib.Scenes.MessageScene
 {
