@@ -125,8 +125,7 @@ namespace TimeShooter.Levels
         private void MakeBonus(Vec2f pos)
         {
             // Bonus placed at a fixed offset (350,220) from the given position.
-            var bon = new Bonus("ChBonus", new Vec2f(350, 220) + pos);
-            TimedWorld.TimedPlace.AddObject(bon);
+            new Bonus("ChBonus", new Vec2f(350, 220) + pos);
         }
 
         private void SecondStep(BonusEventArgs e)
