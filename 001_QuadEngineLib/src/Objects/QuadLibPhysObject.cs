@@ -107,9 +107,9 @@ namespace QuadEngineLib.Objects
 					shapePoints = new[]
 					{
 						new Vec2f(shapePoints[0].X - sin*shapePoints[2].X/2, shapePoints[0].Y - cos*shapePoints[2].X/2),
-						new Vec2f(shapePoints[1].X - sin*shapePoints[2].Y/2, shapePoints[0].Y - cos*shapePoints[2].Y/2),
+						new Vec2f(shapePoints[1].X - sin*shapePoints[2].Y/2, shapePoints[1].Y - cos*shapePoints[2].Y/2),
 						new Vec2f(shapePoints[1].X + sin*shapePoints[2].Y/2, shapePoints[1].Y + cos*shapePoints[2].Y/2),
-						new Vec2f(shapePoints[0].X + sin*shapePoints[2].X/2, shapePoints[1].Y + cos*shapePoints[2].X/2)
+						new Vec2f(shapePoints[0].X + sin*shapePoints[2].X/2, shapePoints[0].Y + cos*shapePoints[2].X/2)
 					};
 				}
 				shape.Set(shapePoints.Select(p => p.ToVec2()).ToArray(), shapePoints.Length);
