@@ -4,6 +4,9 @@ namespace TimeShooter.WorldScene.Units
 
     using QuadEngine;
 
+    using QuadEngineLib;
+    using QuadEngineLib.Input;
+
     /// <summary>
     /// The player records its actions into history instead of replaying them.
     /// </summary>
@@ -39,6 +42,38 @@ namespace TimeShooter.WorldScene.Units
                     var history = AddHistory(ActionShotState.SecondaryShoot);
                     history.ShootToPoint = args.AimPosition;
                 };
+        }
+
+        /// <summary>
+        /// Moves by the keys, faces the cursor and shoots by the mouse buttons; each change of
+        /// velocity is recorded for the replay.
+        /// </summary>
+        public override void Update(float dt)
+        {
+            base.Update(dt);
+            var velocity = new Vec2f(0, 0);
+            if (Quad.Input.IsKeyDown(QuadLibKey.W, QuadLibKey.Up))
+                velocity.Y -= MoveSpeed;
+            if (Quad.Input.IsKeyDown(QuadLibKey.S, QuadLibKey.Down))
+                velocity.Y += MoveSpeed;
+            if (Quad.Input.IsKeyDown(QuadLibKey.A, QuadLibKey.Left))
+                velocity.X -= MoveSpeed;
+            if (Quad.Input.IsKeyDown(QuadLibKey.D, QuadLibKey.Right))
+                velocity.X += MoveSpeed;
+            SetVelocity(velocity);
+            SeeToPoint(Quad.Game.Cursor.Position);
+            if (Quad.Input.IsMouseDown(MouseButtons.Left))
+                PrimaryGun.Shoot();
+            if (Quad.Input.IsMouseDown(MouseButtons.Right))
+                SecondaryGun.Shoot();
+            if (velocity.X != PrevVelocity.X || velocity.Y != PrevVelocity.Y)
+            {
+                AddHistory(ActionShotState.NoShoot);
+                PrevVelocity = velocity;
+            }
+
+            PrimaryGun.Update(dt);
+            SecondaryGun.Update(dt);
         }
 
         public override void TeleportStart(float time)
