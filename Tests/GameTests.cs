@@ -308,7 +308,7 @@ namespace Tests
 			Assert.True(Play.History(first).Last().TimeWent);
 
 			Play.Run(first.TeleportDuration + 0.1);
-			Assert.Empty(world.GetObjects().Where(o => o.GetType() == typeof(WorldSpritedObject)));
+			Assert.DoesNotContain(world.GetObjects(), o => o.GetType() == typeof(WorldSpritedObject));
 			var bot = world.GetObjects().OfType<BacktimeMan>().Single();
 			Assert.InRange(world.UniverseTime, 0, 0.2);
 			Play.Draw();
