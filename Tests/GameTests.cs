@@ -25,8 +25,8 @@ namespace Tests
 		[Fact]
 		public void G1_StartOpensTheWorldAndClosingTheWindowEndsTheProgram()
 		{
-			Assert.Equal("800x600 MessageBlock player (100, 100) walls 7 doors 1 houses 2 sensors 4 bonus ChBonus "
-				+ "cursor (300, 200) player drawn True cursor drawn True exit 0 disposed True", Play.Isolated(StartAndClose));
+			Assert.Equal("800x600 MessageBlock player at start True walls 7 doors 1 houses 2 sensors 4 bonus ChBonus "
+				+ "cursor on mouse True player drawn True cursor drawn True exit 0 disposed True", Play.Isolated(StartAndClose));
 		}
 
 		/// <summary>
@@ -47,9 +47,9 @@ namespace Tests
 				timer.Stop();
 				var objects = TimedWorld.TimedPlace.GetObjects();
 				seen = $"{((Form)Quad.Window).ClientSize.Width}x{((Form)Quad.Window).ClientSize.Height} {Quad.Game.CurrentScene.GetType().Name} "
-					+ $"player {TimedWorld.TimedPlace.Player.Position} walls {objects.OfType<Wall>().Count()} doors {objects.OfType<Door>().Count()} "
+					+ $"player at start {TimedWorld.TimedPlace.Player.Position.Equals(new Vec2f(100, 100))} walls {objects.OfType<Wall>().Count()} doors {objects.OfType<Door>().Count()} "
 					+ $"houses {objects.OfType<House>().Count()} sensors {objects.OfType<SensorField>().Count()} bonus {objects.OfType<Bonus>().Single().Name} "
-					+ $"cursor {Quad.Game.Cursor.Position} player drawn {Play.Pixel(110, 110) == Color.FromArgb(255, 255, 255)} "
+					+ $"cursor on mouse {Quad.Game.Cursor.Position.Equals(new Vec2f(300, 200))} player drawn {Play.Pixel(110, 110) == Color.FromArgb(255, 255, 255)} "
 					+ $"cursor drawn {Play.Pixel(300, 200) == Color.FromArgb(255, 255, 0)}";
 				((Form)Quad.Window).Close();
 			};
@@ -334,7 +334,7 @@ namespace Tests
 			var log = new List<string>();
 			bot.PrimaryGun.OnReloadStart += e => log.Add("reload");
 			bot.PrimaryGun.OnShot += e => log.Add("shot " + e.BulletAngle);
-			bot.SecondaryGun.OnShot += e => log.Add("bubble " + e.AimPosition);
+			bot.SecondaryGun.OnShot += e => log.Add($"bubble {e.AimPosition.X},{e.AimPosition.Y}");
 			ManAction At(float time, ActionShotState state) => new ManAction(world.UniverseTime + time)
 				{ ShotState = state, PrimaryGun = bot.PrimaryGun.Params, SecondaryGun = bot.SecondaryGun.Params };
 			Play.History(bot).AddRange(new[]
@@ -348,7 +348,7 @@ namespace Tests
 			Play.History(bot)[4].ShootToPoint = new Vec2f(200, 450);
 			Play.History(bot)[5].TimeWent = true;
 			Play.Run(1.8);
-			Assert.Equal(new[] { "reload", "shot 7", "bubble (200, 450)" }, log.Distinct());
+			Assert.Equal(new[] { "reload", "shot 7", "bubble 200,450" }, log.Distinct());
 			Assert.Equal(new Vec2f(200, 450), world.GetObjects().OfType<Bubble>().Single().Position);
 			Assert.DoesNotContain(bot, world.GetObjects());
 		}

@@ -23,8 +23,6 @@ namespace QuadEngine
 		public static Vec2f operator -(Vec2f a, Vec2f b) => new Vec2f(a.X - b.X, a.Y - b.Y);
 		public static Vec2f operator *(Vec2f a, float f) => new Vec2f(a.X * f, a.Y * f);
 		public static Vec2f operator /(Vec2f a, float f) => new Vec2f(a.X / f, a.Y / f);
-
-		public override string ToString() => $"({X}, {Y})";
 	}
 
 	/// <summary>
