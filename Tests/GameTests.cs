@@ -50,7 +50,7 @@ namespace Tests
 					+ $"player at start {TimedWorld.TimedPlace.Player.Position.Equals(new Vec2f(100, 100))} walls {objects.OfType<Wall>().Count()} doors {objects.OfType<Door>().Count()} "
 					+ $"houses {objects.OfType<House>().Count()} sensors {objects.OfType<SensorField>().Count()} bonus {objects.OfType<Bonus>().Single().Name} "
 					+ $"cursor on mouse {Quad.Game.Cursor.Position.Equals(new Vec2f(300, 200))} player drawn {Play.Pixel(110, 110) == Color.FromArgb(255, 255, 255)} "
-					+ $"cursor drawn {Play.Pixel(300, 200) == Color.FromArgb(255, 255, 0)}";
+					+ $"cursor drawn {Play.Pixel(292, 192) == Color.FromArgb(255, 255, 0)}";
 				((Form)Quad.Window).Close();
 			};
 			timer.Start();

@@ -43,7 +43,7 @@ namespace Tests
 			Quad.Game.SelectScene(a);
 			Play.Draw();
 			Assert.Equal("a start, a draw, b draw, a start, a draw", string.Join(", ", log));
-			Assert.Equal(Color.FromArgb(255, 255, 0), Play.Pixel(300, 200));
+			Assert.Equal(Color.FromArgb(255, 255, 0), Play.Pixel(292, 192));
 			Quad.Game.RemoveScene(a);
 			Assert.Same(b, Quad.Game.GetScene<LogScene>());
 		}
@@ -188,16 +188,17 @@ namespace Tests
 		}
 
 		[Fact]
-		public void L5_SpriteDrawsItsFrameAroundItsPivotTurnedScaledAndTinted()
+		public void L5_SpriteDrawsOnlyItsFrameCentredOnPositionLessPivotTurnedScaledAndTinted()
 		{
 			Play.Init();
-			string file = Path.Combine(Path.GetTempPath(), "two-frames.png");
-			using (var image = new Bitmap(32, 16))
+			string file = Path.Combine(Path.GetTempPath(), "three-frames.png");
+			using (var image = new Bitmap(48, 16))
 			{
 				using (var g = Graphics.FromImage(image))
 				{
 					g.Clear(Color.White);
-					g.FillRectangle(Brushes.Blue, 16, 0, 16, 16);
+					g.FillRectangle(Brushes.Lime, 16, 0, 16, 16);
+					g.FillRectangle(Brushes.Blue, 32, 0, 16, 16);
 				}
 				image.Save(file);
 			}
@@ -206,13 +207,15 @@ namespace Tests
 			sprite.Draw();
 			sprite.Frame = 1;
 			sprite.Position = new Vec2f(500, 300);
+			sprite.Pivot = new Vec2f(0, 0);
 			sprite.Angle = 45;
 			sprite.Color = QuadColor.White;
 			sprite.Draw();
 			Quad.Render.EndRender();
-			Assert.Equal(Color.FromArgb(255, 0, 0), Play.Pixel(280, 280));
-			Assert.Equal(Black, Play.Pixel(266, 300));
-			Assert.Equal(Color.FromArgb(0, 0, 255), Play.Pixel(500, 262));
+			Assert.Equal(Color.FromArgb(255, 0, 0), Play.Pixel(240, 240));
+			Assert.Equal(Black, Play.Pixel(310, 310));
+			foreach (var (x, y) in new[] { (500, 262), (538, 300), (500, 338), (462, 300) })
+				Assert.Equal(Color.FromArgb(0, 255, 0), Play.Pixel(x, y));
 			Assert.Equal(Black, Play.Pixel(470, 270));
 		}
 
@@ -398,10 +401,13 @@ namespace Tests
 			camera.Enable();
 			Vec2f a = new Vec2f(140, 70), b = new Vec2f(160, 70), c = new Vec2f(160, 90), d = new Vec2f(140, 90);
 			Quad.Render.Polygon(ref a, ref b, ref c, ref d, (uint)QuadColor.Red);
+			new QuadLibSprite(Quad.Game.Textures.GetTexture("Player"), new Vec2f(300, 200), 0, 0.25f).Draw();
 			camera.Disable();
 			Quad.Render.EndRender();
 			Assert.Equal(Color.FromArgb(255, 0, 0), Play.Pixel(50, 30));
 			Assert.Equal(Black, Play.Pixel(150, 80));
+			Assert.Equal(Color.FromArgb(255, 255, 255), Play.Pixel(210, 160));
+			Assert.Equal(Black, Play.Pixel(300, 200));
 		}
 
 		[Fact]

@@ -141,37 +141,28 @@ namespace QuadEngine
 		public int GetPatternHeight() => PatternHeight;
 
 		/// <summary>
-		/// Position is the pattern's top-left corner; the pattern is scaled, turned by angle (degrees)
-		/// about its centre and tinted by the colour.
+		/// Position is the pattern's centre; the pattern is scaled, turned by angle (degrees) about it
+		/// and tinted by the colour. It is placed by the canvas's transform, as libgdiplus draws
+		/// DrawImage's corner-points form without that transform and the source rectangle's size.
 		/// </summary>
 		public void DrawRotFrame(ref Vec2f position, float angle, float scale, ushort pattern, uint color)
 		{
 			int columns = Image.Width / PatternWidth;
 			int frame = pattern % GetPatternCount();
-			var source = new RectangleF(frame % columns * PatternWidth, frame / columns * PatternHeight, PatternWidth, PatternHeight);
-			var half = new Vec2f(PatternWidth, PatternHeight) * (scale / 2);
-			var center = position + half;
-			var turn = new Rot(angle);
-			var corners = new[] { center + turn.Apply(-half.X, -half.Y), center + turn.Apply(half.X, -half.Y), center + turn.Apply(-half.X, half.Y) };
+			var canvas = Device.Render.Canvas;
+			var saved = canvas.Transform;
+			canvas.TranslateTransform(position.X, position.Y);
+			canvas.RotateTransform(angle);
+			canvas.ScaleTransform(scale, scale);
+			canvas.TranslateTransform(-PatternWidth / 2f, -PatternHeight / 2f);
 			using (var attributes = new ImageAttributes())
 			{
 				var tint = QuadRender.ToColor(color);
 				attributes.SetColorMatrix(new ColorMatrix { Matrix00 = tint.R / 255f, Matrix11 = tint.G / 255f, Matrix22 = tint.B / 255f, Matrix33 = tint.A / 255f });
-				Device.Render.Canvas.DrawImage(Image, Array.ConvertAll(corners, QuadRender.ToPoint), source, GraphicsUnit.Pixel, attributes);
+				canvas.DrawImage(Image, new Rectangle(0, 0, PatternWidth, PatternHeight), frame % columns * PatternWidth, frame / columns * PatternHeight,
+					PatternWidth, PatternHeight, GraphicsUnit.Pixel, attributes);
 			}
-		}
-
-		struct Rot
-		{
-			readonly float Sin, Cos;
-
-			public Rot(float degrees)
-			{
-				Sin = (float)Math.Sin(degrees * Math.PI / 180);
-				Cos = (float)Math.Cos(degrees * Math.PI / 180);
-			}
-
-			public Vec2f Apply(float x, float y) => new Vec2f(Cos * x - Sin * y, Sin * x + Cos * y);
+			canvas.Transform = saved;
 		}
 	}
 
