@@ -249,6 +249,25 @@ namespace Tests
 		}
 
 		[Fact]
+		public void G6_House1sWallStopsThePlayer_AndItsClosedDoorStopsAManUntilItIsOpen()
+		{
+			var world = Play.StartWorld();
+			Play.KeyDown(Keys.D);
+			Play.Run(4);
+			Play.KeyUp(Keys.D);
+			Assert.InRange(world.Player.Position.X, 372, 380);
+			var door = world.GetObjects().OfType<Door>().Single();
+			var bot = new BacktimeMan("Player", new Vec2f(470, 133), 0, 0.3f);
+			Play.History(bot).Add(new ManAction(world.UniverseTime)
+				{ Velocity = new Vec2f(30, 0), ShotState = ActionShotState.NoShoot, PrimaryGun = bot.PrimaryGun.Params, SecondaryGun = bot.SecondaryGun.Params });
+			Play.Run(1);
+			Assert.InRange(bot.Position.X, 496, 500);
+			door.Open(fast: true);
+			Play.Run(1);
+			Assert.InRange(bot.Position.X, 560, 600);
+		}
+
+		[Fact]
 		public void SensorField_RaisesEnterOnceWhileInsideAndExitWhenLeft_NotForStaticObjects()
 		{
 			var world = Play.StartWorld();

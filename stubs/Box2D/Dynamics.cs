@@ -1,6 +1,7 @@
 // Stand-in for the Box2D port that QuadEngineLib calls (no registry serves one): only the members the
 // project uses, written from its calls. Not the real engine: bodies move by their velocities and
-// forces, and bodies whose bounding boxes overlap are listed as in contact; nothing pushes back.
+// forces, bodies whose bounding boxes overlap are listed as in contact, and a dynamic body is pushed
+// out of the boxes of static bodies' solid fixtures.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -38,11 +39,13 @@ namespace Box2D.Dynamics
 	{
 		internal readonly Shape Shape;
 		internal readonly float Density;
+		internal readonly bool IsSensor;
 
 		internal Fixture(FixtureDef def)
 		{
 			Shape = def.Shape;
 			Density = def.Density;
+			IsSensor = def.IsSensor;
 		}
 	}
 
@@ -111,10 +114,10 @@ namespace Box2D.Dynamics
 			Fixtures.Remove(fixture);
 		}
 
-		internal IEnumerable<AABB> GetAABBs()
+		internal IEnumerable<AABB> GetAABBs(bool solidOnly = false)
 		{
 			var xf = Transform;
-			return Fixtures.Select(f => f.Shape.ComputeAABB(xf)).Where(box => box.HasValue).Select(box => box.Value);
+			return Fixtures.Where(f => !solidOnly || !f.IsSensor).Select(f => f.Shape.ComputeAABB(xf)).Where(box => box.HasValue).Select(box => box.Value);
 		}
 
 		internal void Advance(Vec2 gravity, float dt)
@@ -180,6 +183,43 @@ namespace Box2D.Dynamics
 			Bodies.ForEach(b => b.Advance(Gravity, dt));
 			Joints.ForEach(j => j.Solve());
 			FindContacts();
+			PushOutOfStaticBodies();
+		}
+
+		/// <summary>
+		/// Moves each dynamic body with a solid fixture out of each solid box of a static body that
+		/// it overlaps, along the axis of the smaller overlap, and stops its velocity along that axis.
+		/// Two dynamic bodies pass through each other.
+		/// </summary>
+		void PushOutOfStaticBodies()
+		{
+			var walls = Bodies.Where(b => b.Type == BodyType.Static).SelectMany(b => b.GetAABBs(solidOnly: true)).ToList();
+			foreach (var body in Bodies.Where(b => b.Type == BodyType.b2_dynamicBody))
+			{
+				foreach (var wall in walls)
+				{
+					foreach (var box in body.GetAABBs(solidOnly: true).ToList())
+					{
+						float left = box.Upper.X - wall.Lower.X, right = wall.Upper.X - box.Lower.X;
+						float up = box.Upper.Y - wall.Lower.Y, down = wall.Upper.Y - box.Lower.Y;
+						float dx = left < right ? -left : right, dy = up < down ? -up : down;
+						if (Math.Min(left, right) <= 0 || Math.Min(up, down) <= 0)
+							continue;
+						var velocity = body.LinearVelocity;
+						if (Math.Abs(dx) < Math.Abs(dy))
+						{
+							body.SetTransform(body.Position + new Vec2(dx, 0), body.Angle);
+							body.LinearVelocity = new Vec2(0, velocity.Y);
+						}
+						else
+						{
+							body.SetTransform(body.Position + new Vec2(0, dy), body.Angle);
+							body.LinearVelocity = new Vec2(velocity.X, 0);
+						}
+						break;
+					}
+				}
+			}
 		}
 
 		/// <summary>
