@@ -49,17 +49,19 @@ namespace Tests
 		}
 
 		[Fact]
-		public void L2_ObjectsRunInZIndexOrder_NewOnesStartOnTheNextUpdate_AndAWaitRunsOnce()
+		public void L2_ObjectsRunInZIndexOrder_NewOnesStartOnceOnTheNextUpdate_AWaitRunsOnce_AndAFaultIsReported()
 		{
 			Play.Init();
 			var log = new List<string>();
 			var scene = new LogScene("scene", log);
 			Quad.Game.AddScene(scene);
+			var started = new List<string>();
+			scene.AddObject(new LogObject("early", started));
 			Quad.Game.SelectScene(scene);
 			var top = new LogObject("top", log);
 			scene.AddObject(top);
 			top.ZIndex = 2;
-			scene.AddObject(new LogObject("bottom", log));
+			scene.AddObject(new LogObject("bottom", log) { Started = () => scene.AddObject(new LogObject("born", started)) });
 			int waited = 0;
 			scene.DoAfterSeconds(0.125f, () => waited++);
 			log.Clear();
@@ -70,6 +72,15 @@ namespace Tests
 			Play.Update(0.0625);
 			Play.Update(0.0625);
 			Assert.Equal(1, waited);
+			Assert.Equal(new[] { "early start", "born start" }, started.Where(entry => entry.EndsWith("start")));
+
+			var report = new StringWriter();
+			var listener = new System.Diagnostics.TextWriterTraceListener(report);
+			System.Diagnostics.Trace.Listeners.Add(listener);
+			scene.AddObject(new LogObject("broken", log) { Started = () => throw new InvalidOperationException("broken start") });
+			Play.Update(0.0625);
+			System.Diagnostics.Trace.Listeners.Remove(listener);
+			Assert.Contains("broken start", report.ToString());
 		}
 
 		[Fact]
@@ -175,12 +186,12 @@ namespace Tests
 			var texture = new QuadLibAnimatedTexture(@"data\teleport.png", new Vec2f(128, 128), 2);
 			Assert.Equal(4, texture.FramesCount);
 			var frames = new List<int>();
-			foreach (var dt in new[] { 0.75f, 0.75f, 0.25f })
+			foreach (var dt in new[] { 0.75f, 0.75f, 0.25f, 0.25f })
 			{
 				texture.Update(dt);
 				frames.Add(texture.CurrentFrame);
 			}
-			Assert.Equal(new[] { 1, 3, 0 }, frames);
+			Assert.Equal(new[] { 1, 3, 3, 0 }, frames);
 			texture.FramesCount = 9;
 			Assert.Equal(4, texture.FramesCount);
 			texture.FramesCount = 2;
@@ -263,6 +274,7 @@ namespace Tests
 				new[] { new Vec2f(0, 0), new Vec2f(5, 0), new Vec2f(5, 5), new Vec2f(0, 5), new Vec2f(-2, 2) }
 			})
 				new Probe(new Vec2f(100, 100)) { Size = new Vec2f(4, 2) }.AddPolygonShape(shapePoints: points);
+			new TimeShooter.WorldScene.MapObjects.Wall(new Vec2f(100, 100), new Vec2f(110, 110), 4, QuadColor.Maroon);
 			new Probe(new Vec2f(100, 100)).AddCircleShape(new Vec2f(1, 2), 3);
 			var log = new ShapeLog();
 			world.PhysWorld.DebugDraw = log;
@@ -270,8 +282,8 @@ namespace Tests
 			Assert.Equal(new[]
 			{
 				"96,98 104,98 104,102 96,102", "106,98 114,98 114,102 106,102", "100,100 104,100 104,102 100,102",
-				"100,98 110,99 110,101 100,102", "98,100 99,110 101,110 102,100", "100,100 105,100 105,105 100,105 98,102",
-				"circle 101,102 3"
+				"100,98 110,99 110,101 100,102", "102,100 101,110 99,110 98,100", "100,100 105,100 105,105 100,105 98,102",
+				"101.4,98.6 111.4,108.6 108.6,111.4 98.6,101.4", "circle 101,102 3"
 			}, log.Shapes);
 		}
 
@@ -340,7 +352,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void L6_ASpritedObjectKeepsItsSpriteOnItsBody()
+		public void L6_ASpritedObjectKeepsItsSpriteOnItsMovingAndTurningBody_AndAnUnknownSpriteIsEmpty()
 		{
 			Play.StartTestWorld();
 			var ship = new WorldSpritedObject("Player", new Vec2f(50, 50), 0, 0.5f);
@@ -353,6 +365,14 @@ namespace Tests
 			Play.Update(0.0625);
 			Assert.Equal(new Vec2f(56, 50), ship.Sprite.Position);
 			Assert.Equal(30, ship.Sprite.Angle);
+			ship.SetRotation((float)Math.PI / 2 / 0.1875f);
+			Play.Update(0.0625);
+			Play.Update(0.0625);
+			Assert.Equal(120, ship.Sprite.Angle, 3);
+
+			var unknown = new WorldSpritedObject("Unknown", new Vec2f(50, 50), 0, 1);
+			Assert.Equal(new Vec2f(0, 0), unknown.Size);
+			unknown.Draw();
 		}
 
 		[Fact]

@@ -189,7 +189,14 @@ namespace Tests
 			Log = log;
 		}
 
-		public override void Start() => Log.Add(Name + " start");
+		public Action Started;
+
+		public override void Start()
+		{
+			Log.Add(Name + " start");
+			Started?.Invoke();
+		}
+
 		public override void Update(float dt) => Log.Add(Name + " update");
 		public override void Draw() => Log.Add(Name + " draw");
 	}

@@ -90,7 +90,7 @@ namespace QuadEngineLib
             CloseEvent = new OnEvent(OnClose);
             Window.SetOnClose(Marshal.GetFunctionPointerForDelegate(CloseEvent));
             ErrorEvent = new OnEvent(OnError);
-            Device.SetOnErrorCallBack(Marshal.GetFunctionPointerForDelegate(CloseEvent));
+            Device.SetOnErrorCallBack(Marshal.GetFunctionPointerForDelegate(ErrorEvent));
 
 
             // создаем интерфейс для спрайтов
@@ -171,14 +171,15 @@ namespace QuadEngineLib
             return timer;
         }
         /// <summary>
-        /// Update and Draw lock on the current scene so that a tick and a frame never touch it at
-        /// the same time. CurrentScene must be set before Start.
+        /// Update and Draw lock on the game itself, not on CurrentScene, which a tick may switch, so
+        /// that a tick and a frame never touch the scenes at the same time. CurrentScene must be set
+        /// before Start.
         /// </summary>
         protected virtual void Update(ref double delta, uint Id)
         {
             float dt = (float)delta;
             Input.Update();
-            lock (CurrentScene)
+            lock (this)
             {
                 CurrentScene.Update(dt);
                 Cursor?.Update(dt);
@@ -190,7 +191,7 @@ namespace QuadEngineLib
             Render.BeginRender();
             Render.SetBlendMode(QuadEngine.TQuadBlendMode.qbmSrcAlpha);
 
-            lock (CurrentScene)
+            lock (this)
             {
                 // Scenes left visible by SelectScene(…, false) are drawn first, under the current
                 // scene. The cursor is drawn last, so it stays on top.
@@ -262,7 +263,7 @@ namespace QuadEngineLib
             {
                 Device.ShowCursor(true);
                 IQuadTexture cursor = Textures.LoadTexture(cursorFilename, "Cursor").Texture;
-                Device.SetCursorProperties(8, 8, cursor);
+                Device.SetCursorProperties((int)x, (int)y, cursor);
             }
 
         }
@@ -272,8 +273,8 @@ namespace QuadEngineLib
         /// </summary>
         public void Dispose()
         {
-            ProcessTimer.SetState(false);
-            RenderTimer.SetState(false);
+            ProcessTimer?.SetState(false);
+            RenderTimer?.SetState(false);
 
             TimerProcedures.Clear();
             Scenes.ToList().ForEach(s => s.Dispose());

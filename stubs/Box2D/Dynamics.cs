@@ -53,7 +53,6 @@ namespace Box2D.Dynamics
 	{
 		internal readonly List<Fixture> Fixtures = new List<Fixture>();
 		internal Vec2 Force;
-		internal float Angle;
 
 		internal Body(BodyDef def)
 		{
@@ -63,6 +62,7 @@ namespace Box2D.Dynamics
 
 		public BodyType Type { get; }
 		public Vec2 Position { get; private set; }
+		public float Angle { get; private set; }
 		public Vec2 LinearVelocity { get; set; }
 		public float AngularVelocity { get; set; }
 		public bool Bullet { get; set; }

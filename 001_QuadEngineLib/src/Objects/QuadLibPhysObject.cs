@@ -16,7 +16,7 @@ namespace QuadEngineLib.Objects
 {
 	/// <summary>
 	/// Position and Angle are cached here. While a body exists, setting either one moves the body,
-	/// and Update copies the body's position back.
+	/// and Update copies the body's position and angle back.
 	/// </summary>
 	public abstract class QuadLibPhysObject : QuadLibObject
 	{
@@ -106,10 +106,10 @@ namespace QuadEngineLib.Objects
 					float cos = (float)Math.Cos(angle);
 					shapePoints = new[]
 					{
-						new Vec2f(shapePoints[0].X - sin*shapePoints[2].X/2, shapePoints[0].Y - cos*shapePoints[2].X/2),
-						new Vec2f(shapePoints[1].X - sin*shapePoints[2].Y/2, shapePoints[1].Y - cos*shapePoints[2].Y/2),
-						new Vec2f(shapePoints[1].X + sin*shapePoints[2].Y/2, shapePoints[1].Y + cos*shapePoints[2].Y/2),
-						new Vec2f(shapePoints[0].X + sin*shapePoints[2].X/2, shapePoints[0].Y + cos*shapePoints[2].X/2)
+						new Vec2f(shapePoints[0].X + sin*shapePoints[2].X/2, shapePoints[0].Y - cos*shapePoints[2].X/2),
+						new Vec2f(shapePoints[1].X + sin*shapePoints[2].Y/2, shapePoints[1].Y - cos*shapePoints[2].Y/2),
+						new Vec2f(shapePoints[1].X - sin*shapePoints[2].Y/2, shapePoints[1].Y + cos*shapePoints[2].Y/2),
+						new Vec2f(shapePoints[0].X - sin*shapePoints[2].X/2, shapePoints[0].Y + cos*shapePoints[2].X/2)
 					};
 				}
 				shape.Set(shapePoints.Select(p => p.ToVec2()).ToArray(), shapePoints.Length);
@@ -158,8 +158,10 @@ namespace QuadEngineLib.Objects
 			if (PhysBody == null)
 				return;
 			// Assigning Position also calls SetTransform with the cached Angle, so the body's
-			// angle is set back to Angle every frame.
+			// angle is read first and assigned after it.
+			float angle = PhysBody.Angle.ToDegree();
 			Position = PhysBody.Position.ToVec2f();
+			Angle = angle;
 			if(PhysBody.ContactList != null)
 			{
 				List<CollideInfo> contacts = new List<CollideInfo>();

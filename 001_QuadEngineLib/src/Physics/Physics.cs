@@ -59,13 +59,13 @@ namespace QuadEngineLib.Physics
 
 		public override void DrawSolidPolygon(Vec2[] vertices, int vertexCount, Color3f color)
 		{
-			// Render.Polygon takes exactly four corners, so vertices go in groups of four and
-			// indices past the end wrap to the start: 3 vertices draw 0,1,2,0; 5 vertices draw
-			// 0,1,2,3 then 4,0,1,2.
-			for (int i = 0; i < vertexCount; i += 4)
+			// Render.Polygon takes exactly four corners, so the polygon is drawn as a fan of quads
+			// from vertex 0, and indices past the end wrap to the start: 3 vertices draw 0,1,2,0;
+			// 5 vertices draw 0,1,2,3 then 0,3,4,0.
+			for (int i = 0; i + 2 < vertexCount; i += 2)
 			{
 				Vec2f[] verts = new Vec2f[4];
-				verts[0] = vertices[i].ToVec2f();
+				verts[0] = vertices[0].ToVec2f();
 				for (int j = 1; j < 4; j++)
 				{
 					verts[j] = vertices[(i + j) - ((i + j) < vertexCount ? 0 : vertexCount)].ToVec2f();

@@ -94,7 +94,9 @@ namespace QuadEngineLib.Scenes
         public override void Start()
         {
             base.Start();
-            Objects.ForEach(o => o.Start());
+            // Objects started here are no longer pending; one that a Start adds stays pending.
+            ObjectNeedStarted.Clear();
+            Objects.ToList().ForEach(o => o.Start());
             IsStarted = true;
         }
         public virtual void Activate(bool hidePrevScene = true, bool doSceneStart = true)
@@ -110,8 +112,8 @@ namespace QuadEngineLib.Scenes
                 // Lists are copied before iteration so callbacks can add or remove objects and
                 // waiters without breaking the loop.
                 var ons = ObjectNeedStarted.ToList();
-                ons.ForEach(o => o.Start());
                 ObjectNeedStarted.Clear();
+                ons.ForEach(o => o.Start());
                 Objects.ToList().ForEach(o => o.Update(dt));
                 Waiters.ToList().ForEach(w => w.Wait(dt));
                 // Finished waiters are removed, so each delayed action runs only once.
@@ -125,9 +127,10 @@ namespace QuadEngineLib.Scenes
 
                 
             }
-            catch (Exception)
+            catch (Exception e)
             {
-
+                // The rest of this tick is skipped; the exception is reported, not dropped.
+                System.Diagnostics.Debug.WriteLine(e);
             }
         }
         public override void Draw()

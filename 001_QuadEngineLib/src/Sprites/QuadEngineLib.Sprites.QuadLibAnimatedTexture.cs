@@ -50,9 +50,9 @@ namespace QuadEngineLib.Sprites
         {
             base.Update(dt);
             Frame += dt * AnimationSpeed;
-            // Frame wraps once it passes the last index. With 4 frames it goes back to 0 after
-            // passing 3.
-            if (Frame > FramesCount - 1)
+            // Frame wraps once it passes the last pattern. With 4 frames it goes back to 0 when it
+            // reaches 4.
+            if (Frame >= FramesCount)
             {
                 this.Frame = 0;
             }

@@ -14,8 +14,7 @@ namespace QuadEngineLib.Sprites
         public QuadEngine.QuadColor Color = QuadEngine.QuadColor.White;
 
         /// <summary>
-        /// A new textureless sprite on every access. Its Size is (0,0), and Draw must not be called
-        /// on it because Texture is null.
+        /// A new textureless sprite on every access. Its Size is (0,0), and Draw draws nothing.
         /// </summary>
         public static QuadLibAnimatedTexture Empty => new QuadLibSprite((QuadEngine.IQuadTexture)null, new QuadEngine.Vec2f(0,0), 0.0f);
 
@@ -29,7 +28,7 @@ namespace QuadEngineLib.Sprites
             // not update it.
             Size = Texture == null ? new QuadEngine.Vec2f(0, 0) : new QuadEngine.Vec2f(tex.GetPatternWidth(), tex.GetPatternHeight()) * Scale;
         }
-        public QuadLibSprite(QuadLibAnimatedTexture tex, QuadEngine.Vec2f pos, float angle = 0.0f, float scale = 1.0f) : this(tex.Texture, pos, angle, scale)
+        public QuadLibSprite(QuadLibAnimatedTexture tex, QuadEngine.Vec2f pos, float angle = 0.0f, float scale = 1.0f) : this(tex?.Texture, pos, angle, scale)
         {
         }
         public QuadLibSprite(String filename, QuadEngine.Vec2f pos, QuadEngine.Vec2f frameSize, float angle = 0.0f, float scale = 1.0f) : this(new QuadLibAnimatedTexture(filename, frameSize), pos, angle, scale)
@@ -41,7 +40,7 @@ namespace QuadEngineLib.Sprites
             // Pivot is subtracted, so Position marks the pivot point rather than the pattern's
             // top-left corner.
             QuadEngine.Vec2f pos = Position - Pivot;
-            Texture.DrawRotFrame(ref pos, Angle, Scale, CurrentFrame, (uint)Color);
+            Texture?.DrawRotFrame(ref pos, Angle, Scale, CurrentFrame, (uint)Color);
         }
     }
 }
