@@ -68,6 +68,7 @@ namespace TimeShooter.WorldScene.Bullets
                     IsFlying = false;
                     Place.RemoveObject(this);
                     Dispose();
+                    return;
                 }
                 var man = c as Man;
                 // A bullet never damages the one who fired it.
@@ -76,6 +77,7 @@ namespace TimeShooter.WorldScene.Bullets
                     man.Damage(this);
                     Place.RemoveObject(this);
                     Dispose();
+                    return;
                 }
             }
         }

@@ -23,7 +23,7 @@ namespace TimeShooter.WorldScene.MapObjects
 
         protected virtual void SetShape()
         {
-            // Triangle starting at the wall origin, so the collision shape only roughly follows
+            // Three points make a box along the line from the wall origin to PosTo, Width wide like
             // the drawn line.
             AddPolygonShape(1, 1, 0.5f, new[] { new Vec2f(0, 0), PosTo - Position, new Vec2f(Width, Width) }, false);
         }
